@@ -1,6 +1,7 @@
 // A plain stand-in for the Unity engine, not the engine: objects, components and 2D transforms,
 // written from how the game's scripts use them.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -157,8 +158,9 @@ namespace UnityEngine {
 
     /// <summary>
     /// A 2D transform: world values compose the parents' position, z rotation and x/y scale.
+    /// foreach lists its children.
     /// </summary>
-    public class Transform : Component {
+    public class Transform : Component, IEnumerable {
         Transform parentTransform;
         internal List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
@@ -230,6 +232,10 @@ namespace UnityEngine {
             attach(null);
             t.children = children;
             foreach (Transform child in children) child.parentTransform = t;
+        }
+
+        public IEnumerator GetEnumerator() {
+            return children.ToArray().GetEnumerator();
         }
 
         public Transform FindChild(string name) {

@@ -1,0 +1,165 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// 例のシーンを通して、プレイヤーがするようにゲームの仕事を確かめる
+public class exampleSceneTest {
+    exampleScene scene = new exampleScene();
+
+    homeScript home { get { return scene.home; } }
+
+    int count(string tag) {
+        return GameObject.FindGameObjectsWithTag(tag).Length;
+    }
+
+    // 敵のいないところで押して、敵の上をなぞる
+    void drag(List<GameObject> enemies) {
+        scene.command("down 100 540");
+        foreach (GameObject enemy in enemies) {
+            Input.Move(scene.screenPosition(enemy));
+            Engine.Step(1 / 60f);
+            Engine.Step(1 / 60f);
+        }
+    }
+
+    void readMemoryToTheEnd() {
+        for (int i = 0; i < 20 && home.isMemory; i++) scene.command("next");
+    }
+
+    [Fact]
+    public void cloudsAppearDriftLeftAndGoPastTheEdge() {
+        Engine.Run(7);
+        Assert.Equal(3, scene.children(home.cloudSource).Count);
+        GameObject cloud = scene.children(home.cloudSource)[0];
+        float lastX = 7;
+        for (int i = 0; i < 300 * 60 && cloud; i++) {
+            Assert.True(cloud.transform.localPosition.x < lastX);
+            lastX = cloud.transform.localPosition.x;
+            Engine.Step(1 / 60f);
+        }
+        Assert.False(cloud);
+        Assert.InRange(lastX, -7f, -6.99f);
+    }
+
+    [Fact]
+    public void enemiesAppearInTheLevelsAreaAndDropBombsUnderHome() {
+        Engine.Run(4.9f);
+        Assert.Equal(1, home.enemyLength);
+        Engine.Run(0.2f);
+        Assert.Equal(2, home.enemyLength);
+        for (int i = 0; i < 9 * 60; i++) {
+            Engine.Step(1 / 60f);
+            foreach (GameObject enemy in scene.children(scene.enemySource)) {
+                if (enemy.GetComponent<enemyScript>() == null) continue;
+                // 目的地に着いてから減速する分（最高速度×1秒）だけはみ出す
+                Assert.InRange(enemy.transform.localPosition.x, -4.5f - 2, 4.5f + 2);
+                Assert.InRange(enemy.transform.localPosition.y, -1.5f, 3 + 1.5f);
+            }
+        }
+        Assert.Equal(3, home.enemyLength);
+        Assert.Equal(3, scene.children(scene.enemySource).FindAll(e => e.GetComponent<enemyScript>() != null).Count);
+
+        Engine.Run(50);
+        Assert.NotEmpty(scene.children(home.gameObject).FindAll(o => o.name == "bomb"));
+    }
+
+    [Fact]
+    public void dragLocksReleaseFiresAndTheHitGivesExp() {
+        Engine.Run(1.5f);
+        GameObject enemy = scene.children(scene.enemySource, "Enemy")[0];
+        drag(new List<GameObject> { enemy });
+        Assert.Equal("LockonEnemy", enemy.tag);
+        Assert.Equal("2", home.launcherValue.text);
+
+        scene.command("up 100 540");
+        Assert.Equal(1, count("SleepLauncher"));
+        Engine.Run(0.1f);
+        Assert.Equal(1, count("SleepLauncher"));
+        Engine.Run(7);
+        Assert.False(enemy);
+        Assert.Equal(1, home.exp);
+        Assert.Equal("3", home.launcherValue.text);
+        Assert.Equal(0, count("SleepLauncher"));
+
+        // 上限より多くの敵をなぞってもlockonLength分しかロックしない
+        Engine.Run(5);
+        scene.command("down 100 540");
+        scene.command("up 100 540");
+        Engine.Run(12);
+        List<GameObject> enemies = scene.children(scene.enemySource, "Enemy");
+        Assert.True(3 < enemies.Count);
+        drag(enemies);
+        Assert.Equal(3, count("LockonEnemy"));
+        Assert.Equal("0", home.launcherValue.text);
+    }
+
+    [Fact]
+    public void missileFiresByItselfAfterFifteenSecondsWithoutTouch() {
+        Engine.Run(14.9f);
+        Assert.Equal(0, count("SleepLauncher"));
+        Engine.Run(0.3f);
+        Assert.Equal(1, count("SleepLauncher"));
+        Assert.Equal(1, count("LockonEnemy"));
+    }
+
+    [Fact]
+    public void tapOnTheNeckOpensTheLevelsMemoryUntilItsLastPage() {
+        Engine.Run(1);
+        scene.command("down 960 400");
+        scene.command("up 960 400");
+        Assert.False(home.isMemory);
+        scene.command("down 960 190");
+        scene.command("up 960 190");
+        Assert.True(home.isMemory);
+        Assert.Equal(Vector3.one, home.scenario.transform.localScale);
+
+        Engine.Run(0.3f);
+        Assert.StartsWith("I was", home.scenario.MainText.text);
+        Assert.NotEqual("I was built to watch the sky.", home.scenario.MainText.text);
+        scene.command("next");
+        Assert.Equal("I was built to watch the sky.", home.scenario.MainText.text);
+        scene.command("next");
+        Engine.Run(4);
+        Assert.Equal("On the first morning a girl waved at me from the hill.", home.scenario.MainText.text);
+        scene.command("next");
+        Engine.Run(4);
+        scene.command("next");
+        Engine.Run(4);
+        Assert.Equal("I have counted sheep ever since.", home.scenario.MainText.text);
+        Assert.True(home.isMemory);
+
+        scene.command("next");
+        Assert.False(home.isMemory);
+        Assert.Equal(string.Empty, home.scenario.MainText.text);
+        Assert.Equal(0f, home.scenario.transform.localScale.x);
+    }
+
+    [Fact]
+    public void battleMusicAboveTheLevelStaysSilentAndPausesForAMemory() {
+        AudioSource first = scene.battleMusic[0].GetComponent<AudioSource>();
+        for (int i = 0; i < 20 * 60 && !first.isPlaying; i++) {
+            Engine.Step(1 / 60f);
+            for (int track = 1; track < 10; track++) Assert.False(scene.battleMusic[track].GetComponent<AudioSource>().isPlaying);
+        }
+        Assert.True(first.isPlaying);
+
+        home.memoryTransition(true);
+        Engine.Run(0.5f);
+        Assert.False(first.isPlaying);
+        Assert.Equal(0f, first.volume);
+        readMemoryToTheEnd();
+        Engine.Run(0.5f);
+        Assert.True(first.isPlaying);
+        Assert.Equal(1f, first.volume);
+    }
+
+    [Fact]
+    public void rewardFreesTheLauncherAtOnce() {
+        home.isReward = true;
+        Engine.Run(1.5f);
+        drag(scene.children(scene.enemySource, "Enemy"));
+        scene.command("up 100 540");
+        Assert.Equal(0, count("SleepLauncher"));
+        Assert.Equal("3", home.launcherValue.text);
+    }
+}
