@@ -38,6 +38,8 @@ public class missileScript : publicAction {
         transform.localScale = new Vector2(-0.3f, 0.3f);
         // Steering runs as a separate coroutine; Update never changes the heading.
         StartCoroutine(homing(homingTime));
+        StartCoroutine(smokeLine());
+        StartCoroutine(suicide());
 
 	}//start end
 

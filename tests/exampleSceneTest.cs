@@ -94,6 +94,33 @@ public class exampleSceneTest {
     }
 
     [Fact]
+    public void missileLeavesSmokeBehindAndGivesUpAfterSixSeconds() {
+        Engine.Run(1.5f);
+        GameObject enemy = scene.children(scene.enemySource, "Enemy")[0];
+        drag(new List<GameObject> { enemy });
+        scene.command("up 100 540");
+        GameObject missile = scene.children(home.gameObject).Find(o => o.GetComponent<missileScript>() != null);
+        GameObject smoke = null;
+        // 追いつけない敵：ミサイルの前を、近づかれながら逃げ続ける
+        for (int i = 0; i < 6.1f * 60 && missile.GetComponent<missileScript>().run; i++) {
+            Vector3 heading = new Vector3(Mathf.Cos(missile.transform.eulerAngles.z * Mathf.Deg2Rad), Mathf.Sin(missile.transform.eulerAngles.z * Mathf.Deg2Rad), 0);
+            enemy.transform.position = missile.transform.position + heading * (12 - 1.5f * i / 60);
+            Engine.Step(1 / 60f);
+            if (i == 12) {
+                smoke = scene.children(home.gameObject).Find(o => o.name == "smoke");
+                Vector3 behind = smoke.transform.position - missile.transform.position;
+                Assert.True(behind.x * heading.x + behind.y * heading.y < 0);
+                Assert.True(smoke.GetComponent<SpriteRenderer>().color.a < 1);
+            }
+            if (i == 42) Assert.False(smoke);
+        }
+        Assert.False(missile.GetComponent<missileScript>().run);
+        Engine.Run(0.3f);
+        Assert.Equal("Enemy", enemy.tag);
+        Assert.Equal(0, count("SleepLauncher"));
+    }
+
+    [Fact]
     public void missileFiresByItselfAfterFifteenSecondsWithoutTouch() {
         Engine.Run(14.9f);
         Assert.Equal(0, count("SleepLauncher"));
