@@ -35,6 +35,7 @@ public class textBgmScript : MonoBehaviour {
 			}
 		} else if (!isMain) {
 			isMain = true;
+			StartCoroutine (fadeAudio ());
 		}
 	}
 

@@ -181,6 +181,20 @@ public class exampleSceneTest {
     }
 
     [Fact]
+    public void memoryMusicPlaysInTheMemoryAndFadesOutAfterIt() {
+        Engine.Run(1);
+        home.memoryTransition(true);
+        Engine.Run(0.9f);
+        Assert.False(scene.memoryMusic.isPlaying);
+        Engine.Run(0.2f);
+        Assert.True(scene.memoryMusic.isPlaying);
+        readMemoryToTheEnd();
+        Engine.Run(0.35f);
+        Assert.False(scene.memoryMusic.isPlaying);
+        Assert.Equal(0.8f, scene.memoryMusic.volume);
+    }
+
+    [Fact]
     public void rewardFreesTheLauncherAtOnce() {
         home.isReward = true;
         Engine.Run(1.5f);
