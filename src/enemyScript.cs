@@ -160,9 +160,9 @@ public class enemyScript : publicAction {
                     stopSpeed [0] = speed [0];
                     isStop [0] = true;
                 }
-                // This equals stopSpeed * curve(t / 2). With stopSpeed 2 and a curve value of
-                // 0.25, speed is 0.5.
-                speed [0] = stopSpeed [0] - stopSpeed [0] * (1 - home.curve.Evaluate (stopTime [0] / 2));
+                // Falls from stopSpeed to 0 along the curve. With stopSpeed 2 and a curve value of
+                // 0.25, speed is 1.5.
+                speed [0] = stopSpeed [0] - stopSpeed [0] * home.curve.Evaluate (stopTime [0] / 2);
                 position = new Vector2 (position.x + speed [0] * Time.deltaTime * (isWidth == true ? 1 : -1), position.y);
             } else {
                 // 停止して、再度目的地を変更して動かす
@@ -186,7 +186,7 @@ public class enemyScript : publicAction {
                     stopSpeed [1] = speed [1];
                     isStop [1] = true;
                 }
-                speed [1] = stopSpeed [1] - stopSpeed [1] * (1 - home.curve.Evaluate (stopTime [1] / 2));
+                speed [1] = stopSpeed [1] - stopSpeed [1] * home.curve.Evaluate (stopTime [1] / 2);
                 position = new Vector2 (position.x, position.y + speed [1] * Time.deltaTime * (isHeight == true ? 1 : -1));
             } else {
                 // 停止して、再度目的地を変更して動かす

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -61,6 +62,33 @@ public class exampleSceneTest {
 
         Engine.Run(50);
         Assert.NotEmpty(scene.children(home.gameObject).FindAll(o => o.name == "bomb"));
+    }
+
+    [Fact]
+    public void enemySlowsFromItsArrivalSpeedToAStopInTwoSeconds() {
+        Engine.Run(1);
+        enemyScript enemy = scene.children(scene.enemySource)[0].GetComponent<enemyScript>();
+        float[] speed = (float[])typeof(enemyScript).GetField("speed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(enemy);
+        bool[] isStop = (bool[])typeof(enemyScript).GetField("isStop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(enemy);
+        float arrival = 0;
+        for (int i = 0; i < 120 * 60 && arrival < 0.3f; i++) {
+            // 自動発射で撃たれないように時々タッチする
+            if (i % 600 == 0) {
+                scene.command("down 100 540");
+                scene.command("up 100 540");
+            }
+            bool wasStopping = isStop[0];
+            float last = speed[0];
+            Engine.Step(1 / 60f);
+            if (!wasStopping && isStop[0]) arrival = last;
+        }
+        Assert.InRange(speed[0], arrival * 0.95f, arrival);
+        for (int i = 0; i < 118; i++) {
+            float last = speed[0];
+            Engine.Step(1 / 60f);
+            Assert.True(speed[0] <= last);
+        }
+        Assert.InRange(speed[0], 0, 0.01f);
     }
 
     [Fact]
