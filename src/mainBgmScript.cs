@@ -34,8 +34,6 @@ public class mainBgmScript : MonoBehaviour {
 	void Update () {
         if (level <= home.level) {
             if (audio.isPlaying == true) {
-                //テストを受けた時
-                isPlay = true;
                 if (home.isMemory == true) {
 
                     // The isMemory flag makes the fade-out start once per memory phase instead of
@@ -48,9 +46,9 @@ public class mainBgmScript : MonoBehaviour {
                 }
             }
             else if (home.isMemory == false) {
-                // isPlay records that this track was playing. When it stops, the shared count is
-                // decremented once and the flag is cleared.
-                if(isPlay == true) {
+                // isPlay records that this track added itself to the shared count. When it ends,
+                // not paused for a memory, the count is decremented once and the flag is cleared.
+                if(isPlay == true && !isMemory) {
                     //ここであてかう
                     home.mainBgmLength--;
                     isPlay = false;
@@ -78,6 +76,7 @@ public class mainBgmScript : MonoBehaviour {
                         else if (home.mainBgmLength < 6) {
                             audio.Play();
                             home.mainBgmLength++;
+                            isPlay = true;
                         }
                     }//if can play bgm end
                     else {

@@ -209,6 +209,29 @@ public class exampleSceneTest {
     }
 
     [Fact]
+    public void battleMusicCountsItsCountedTracksAndPlaysSixAtMost() {
+        for (int i = 0; i < 15; i++) home.expAdd(true);
+        int most = 0;
+        float memoryTime = 0;
+        for (int i = 0; i < 120 * 60; i++) {
+            // 曲の終わりは次のUpdateで数から引かれるので、時間の進まないフレームを挟んで比べる
+            Engine.Step(1 / 60f);
+            Engine.Step(0);
+            int counted = System.Array.FindAll(scene.battleMusic, t => 0 < t.level && t.GetComponent<AudioSource>().isPlaying).Length;
+            if (memoryTime == 0 && 30 < Time.time && 0 < counted) {
+                memoryTime = Time.time;
+                home.memoryTransition(true);
+            } else if (home.isMemory && memoryTime + 1 < Time.time) {
+                readMemoryToTheEnd();
+            } else if (!home.isMemory) {
+                Assert.Equal(counted, home.mainBgmLength);
+                most = System.Math.Max(most, counted);
+            }
+        }
+        Assert.Equal(6, most);
+    }
+
+    [Fact]
     public void memoryMusicPlaysInTheMemoryAndFadesOutAfterIt() {
         Engine.Run(1);
         home.memoryTransition(true);
