@@ -10,7 +10,6 @@ using UnityEngine.UI;
 /// </summary>
 public class exampleScene {
     public homeScript home;
-    public touchPointScript touchPoint;
     public GameObject enemySource;
     public mainBgmScript[] battleMusic = new mainBgmScript[10];
     public AudioSource memoryMusic;
@@ -58,7 +57,7 @@ public class exampleScene {
         cloud.AddComponent<cloudScript>();
         home.cloudPrefab = cloud;
 
-        touchPoint = new GameObject("touchPoint").AddComponent<touchPointScript>();
+        touchPointScript touchPoint = new GameObject("touchPoint").AddComponent<touchPointScript>();
         touchPoint.gameObject.AddComponent<Collider2D>().radius = 0.3f;
         touchPoint.enemySource = enemySource;
         touchPoint.lockonAudio = new AudioSource[6];

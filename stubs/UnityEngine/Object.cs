@@ -26,7 +26,7 @@ namespace UnityEngine {
         /// their copies; other fields keep a new instance's values.
         /// </summary>
         public static T Instantiate<T>(T original) where T : Object {
-            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
+            GameObject source = original as GameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject copy = source.copy(map);
             copy.activeSelf = true;
