@@ -91,6 +91,7 @@ public class missileScript : publicAction {
 
             //進行スピード
             speed += addSpeed + Time.deltaTime;
+            if (maxSpeed < speed) speed = maxSpeed;
 
             //移動方向 コサインで横の距離を求めサインで高さを求める
             float moveX = speed * Mathf.Cos(transform.localEulerAngles.z * Mathf.Deg2Rad);
@@ -170,12 +171,15 @@ public class missileScript : publicAction {
 
 
     /// <summary>
-    /// Touching an enemy-tagged collider explodes the missile; enemy destroy is only called from
-    /// the distance check in Update.
+    /// Touching an enemy-tagged collider explodes a running missile and releases its lock; enemy
+    /// destroy is only called from the distance check in Update.
     /// </summary>
     void OnTriggerEnter2D(Collider2D col) {
         Debug.Log("trigger!");
-        if (col.tag == "LockonEnemy" || col.tag == "Enemy") {
+        if (run == true && (col.tag == "LockonEnemy" || col.tag == "Enemy")) {
+            if (target != null) {
+                target.GetComponent<enemyScript>().lockof();
+            }
             StartCoroutine(explosion());
         }
     }

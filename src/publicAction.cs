@@ -367,6 +367,7 @@ public class publicAction : MonoBehaviour {
         AndroidJavaObject obj = new AndroidJavaObject("com.example.localNotification");
         if (obj != null) {
             obj.Call("sendNotification", text, unixtime, unique_id);
+            obj.Dispose();
         }
     }//PushNotification end
 
@@ -374,5 +375,6 @@ public class publicAction : MonoBehaviour {
         AndroidJavaObject obj = new AndroidJavaObject("com.example.localNotification");
         // Cancels by the fixed id shown, not by one supplied by the caller.
         obj.Call("cancelNotification", 12071207);
+        obj.Dispose();
     }//cancelPush end
 }//class end

@@ -122,7 +122,7 @@ public class exampleSceneTest {
     }
 
     [Fact]
-    public void missileLeavesSmokeBehindAndGivesUpAfterSixSeconds() {
+    public void missileLeavesSmokeBehindKeepsToItsTopSpeedAndGivesUpAfterSixSeconds() {
         Engine.Run(1.5f);
         GameObject enemy = scene.children(scene.enemySource, "Enemy")[0];
         drag(new List<GameObject> { enemy });
@@ -133,7 +133,10 @@ public class exampleSceneTest {
         for (int i = 0; i < 6.1f * 60 && missile.GetComponent<missileScript>().run; i++) {
             Vector3 heading = new Vector3(Mathf.Cos(missile.transform.eulerAngles.z * Mathf.Deg2Rad), Mathf.Sin(missile.transform.eulerAngles.z * Mathf.Deg2Rad), 0);
             enemy.transform.position = missile.transform.position + heading * (12 - 1.5f * i / 60);
+            Vector3 before = missile.transform.position;
             Engine.Step(1 / 60f);
+            // 最大速度15.5を超えない
+            Assert.True(Vector2.Distance(before, missile.transform.position) < 15.51f / 60);
             if (i == 12) {
                 smoke = scene.children(home.gameObject).Find(o => o.name == "smoke");
                 Vector3 behind = smoke.transform.position - missile.transform.position;
@@ -146,6 +149,21 @@ public class exampleSceneTest {
         Engine.Run(0.3f);
         Assert.Equal("Enemy", enemy.tag);
         Assert.Equal(0, count("SleepLauncher"));
+    }
+
+    [Fact]
+    public void missileThatTouchesAnotherEnemyExplodesAndFreesItsTarget() {
+        Engine.Run(6);
+        List<GameObject> enemies = scene.children(scene.enemySource, "Enemy");
+        drag(new List<GameObject> { enemies[0] });
+        scene.command("up 100 540");
+        GameObject missile = scene.children(home.gameObject).Find(o => o.GetComponent<missileScript>() != null);
+        enemies[1].transform.position = missile.transform.position;
+        Engine.Step(1 / 60f);
+        Assert.False(missile.GetComponent<missileScript>().run);
+        Engine.Run(0.3f);
+        Assert.Equal("Enemy", enemies[0].tag);
+        Assert.True(enemies[1]);
     }
 
     [Fact]

@@ -201,5 +201,8 @@ namespace UnityEngine {
         public void Call(string methodName, params object[] args) {
             Console.WriteLine("AndroidJavaObject " + className + "." + methodName + "(" + string.Join(", ", args) + ")");
         }
+
+        public void Dispose() {
+        }
     }
 }
