@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class enemyScript : publicAction {
     homeScript home;
-    Transform enemySouce;
+    Transform enemySource;
     /// <summary>
     /// 機体パーツ・ロックオン図・破壊煙・爆弾Prefab
     /// </summary>
@@ -47,8 +47,8 @@ public class enemyScript : publicAction {
     // Use this for initialization
     void Start () {
         home = GameObject.FindWithTag ("Home").GetComponent<homeScript> ();
-        enemySouce = GameObject.FindWithTag ("EnemySource").transform;
-        transform.SetParent (enemySouce);
+        enemySource = GameObject.FindWithTag ("EnemySource").transform;
+        transform.SetParent (enemySource);
         // Counted here and decremented in destroy(), so the count tracks live enemies.
         home.enemyLength ++;
 
@@ -58,7 +58,7 @@ public class enemyScript : publicAction {
         // unique.
         do {
             name = Random.Range (0, 2000000000).ToString ();
-        }while (enemySouce.FindChild (name) != null);
+        }while (enemySource.FindChild (name) != null);
         this.name = name;
 
         // ホイール回す処理。違いは回す方向
@@ -277,7 +277,7 @@ public class enemyScript : publicAction {
             destroySmoke.transform.localPosition = new Vector2 (-10 + home.random (20),-10 + home.random (20));
             rotateTo(destroySmoke,home.random(360),0);
             home.enemySmoke(destroySmoke);
-            destroySmoke.transform.SetParent(enemySouce);
+            destroySmoke.transform.SetParent(enemySource);
         }
         // 経験値取得
         home.expAdd (true);

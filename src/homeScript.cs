@@ -40,7 +40,7 @@ public class homeScript : publicAction {
 
     void Start () {
         homePosition = transform.localPosition;
-        launcherValueDesplay (false);
+        launcherValueDisplay (false);
         StartCoroutine (createCycle (enemyPrefab, enemyWaitTime, true));
         StartCoroutine (createCycle (cloudPrefab, cloudWaitTime, false));
     }
@@ -74,7 +74,7 @@ public class homeScript : publicAction {
         if (level < levelUpExp.Length && levelUpExp [level] <= exp) {
             level ++;
             fadeSprite (alert, 0, 1, 0.5f);
-            launcherValueDesplay (false);
+            launcherValueDisplay (false);
         }
     }
 
@@ -93,7 +93,7 @@ public class homeScript : publicAction {
     }
 
     // 残りのロックオン数を表示（変更後の数）
-    public void launcherValueDesplay (bool isLockon) {
+    public void launcherValueDisplay (bool isLockon) {
         launcherValue.text = (lockonLength [level] - isLockonLength).ToString ();
     }
 

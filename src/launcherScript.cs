@@ -50,7 +50,7 @@ public class launcherScript : MonoBehaviour {
         // mode.
         home.isLockonLength--;
         //ロックオンのフレームを減らす
-        home.launcherValueDesplay(false);
+        home.launcherValueDisplay(false);
     }
 
 }

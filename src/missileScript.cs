@@ -201,9 +201,9 @@ public class missileScript : publicAction {
         smoke.transform.SetParent(transform);
         smoke.transform.localPosition = new Vector2(4.55f, 0f);
         smoke.transform.localRotation = Quaternion.Euler(0, 0, 0);
-        float fadeValume = 0.1f + 0.2f * Random.Range(0, 1001) / 1000f;
-        fadeValume = 0.4f;
-        smoke.transform.localScale = new Vector2(fadeValume, fadeValume);
+        float smokeScale = 0.1f + 0.2f * Random.Range(0, 1001) / 1000f;
+        smokeScale = 0.4f;
+        smoke.transform.localScale = new Vector2(smokeScale, smokeScale);
         smoke.transform.parent = home.transform;
         fadeSprite(smoke, 1, 0, 0.3f, true);
     }

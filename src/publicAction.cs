@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public class publicAction : MonoBehaviour {
     //アニメーションカーブの受け皿
-    protected AnimationCurve nomalAnimationCurve = AnimationCurve.Linear(0, 0, 1, 1);
+    protected AnimationCurve normalAnimationCurve = AnimationCurve.Linear(0, 0, 1, 1);
 
     /// <summary>
     /// Covers a 1920×1080 area with a default Image, which is white, and fades it from 1 to 0, then
@@ -57,7 +57,7 @@ public class publicAction : MonoBehaviour {
     /// straight to the result.
     /// </summary>
     IEnumerator fadeSetup(GameObject obj, float startAlpha, float resultAlpha, float duration, bool destroy, AnimationCurve curve) {
-        AnimationCurve Curve = curve == null ? nomalAnimationCurve : curve;
+        AnimationCurve Curve = curve == null ? normalAnimationCurve : curve;
 
         if (obj.GetComponent<CanvasGroup>() == null) {
             obj.AddComponent<CanvasGroup>();
@@ -82,7 +82,7 @@ public class publicAction : MonoBehaviour {
             Destroy(obj);
         }
 
-    }//indexFade end
+    }//fadeSetup end
     public Coroutine fadeSprite(GameObject obj, float startAlpha, float resultAlpha, float duration, bool destroy = false, AnimationCurve curve = null) {
         return StartCoroutine(fadeSpriteSetup(obj, startAlpha, resultAlpha, duration, destroy, curve));
     }//fadeSprite end
@@ -92,7 +92,7 @@ public class publicAction : MonoBehaviour {
     /// early if obj is destroyed mid-fade, and then nothing more is written.
     /// </summary>
     IEnumerator fadeSpriteSetup(GameObject obj, float startAlpha, float resultAlpha, float duration, bool destroy, AnimationCurve curve) {
-        AnimationCurve Curve = curve == null ? nomalAnimationCurve : curve;
+        AnimationCurve Curve = curve == null ? normalAnimationCurve : curve;
 
         SpriteRenderer spr = obj.GetComponent<SpriteRenderer>();
 
@@ -152,7 +152,7 @@ public class publicAction : MonoBehaviour {
                 count = 0;
                 float[] arrayResult = new float[4];
                 while (count < 4) {
-                    arrayResult[count] = initArray[count] + moveArray[count] * nomalAnimationCurve.Evaluate((Time.time - colorationStartTime) / duration);
+                    arrayResult[count] = initArray[count] + moveArray[count] * normalAnimationCurve.Evaluate((Time.time - colorationStartTime) / duration);
                     count++;
                 }
                 spr.color = new Color(arrayResult[0], arrayResult[1], arrayResult[2], arrayResult[3]);
@@ -165,14 +165,14 @@ public class publicAction : MonoBehaviour {
         }
 
 
-    }//coloration end
+    }//colorationSetup end
 
     /// <summary>
     /// This call resolves to the AudioSource overload of fadeSetup because of the first argument's
     /// type.
     /// </summary>
-    public Coroutine fadeAudio(AudioSource aud, float startValume, float resultValume, float duration, AudioClip next = null) {
-        return StartCoroutine(fadeSetup(aud, startValume, resultValume, duration, next));
+    public Coroutine fadeAudio(AudioSource aud, float startVolume, float resultVolume, float duration, AudioClip next = null) {
+        return StartCoroutine(fadeSetup(aud, startVolume, resultVolume, duration, next));
     }//fadeAudio end
 
     IEnumerator fadeSetup(AudioSource aud, float startAlpha, float resultAlpha, float duration, AudioClip next) {
@@ -181,7 +181,7 @@ public class publicAction : MonoBehaviour {
 
         if (duration != 0) {
             while (Time.time - fadeStartTime <= duration) {
-                aud.volume = startAlpha + moveAlpha * (nomalAnimationCurve.Evaluate((Time.time - fadeStartTime) / duration));
+                aud.volume = startAlpha + moveAlpha * (normalAnimationCurve.Evaluate((Time.time - fadeStartTime) / duration));
                 yield return 0;
             }
         }
@@ -202,7 +202,7 @@ public class publicAction : MonoBehaviour {
 
         float fadeStartTime = Time.time;
         while (Time.time - fadeStartTime <= duration) {
-            bgmPlayer.volume = startVolume - startVolume * nomalAnimationCurve.Evaluate((Time.time - fadeStartTime) / duration);
+            bgmPlayer.volume = startVolume - startVolume * normalAnimationCurve.Evaluate((Time.time - fadeStartTime) / duration);
             yield return 0;
         }
 
@@ -223,7 +223,7 @@ public class publicAction : MonoBehaviour {
     }//moveTo end
 
     IEnumerator moveToSetup(GameObject obj, float resultPositionX, float resultPositionY, float duration, bool destroy, AnimationCurve curve) {
-        AnimationCurve Curve = curve == null ? nomalAnimationCurve : curve;
+        AnimationCurve Curve = curve == null ? normalAnimationCurve : curve;
 
         float moveToStartTime = Time.time;
         float initPositionX = obj.transform.localPosition.x;
@@ -258,7 +258,7 @@ public class publicAction : MonoBehaviour {
 
     IEnumerator moveBySetup(GameObject obj, float movePositionX, float movePositionY, float duration, AnimationCurve curve) {
         if (obj) {
-            AnimationCurve Curve = curve == null ? nomalAnimationCurve : curve;
+            AnimationCurve Curve = curve == null ? normalAnimationCurve : curve;
 
             float moveByStartTime = Time.time;
             float initPositionX = obj.transform.localPosition.x;
@@ -285,7 +285,7 @@ public class publicAction : MonoBehaviour {
     }//scaleTo end
 
     IEnumerator scaleToSetup(GameObject obj, float resultScaleX, float resultScaleY, float duration, AnimationCurve curve) {
-        AnimationCurve Curve = curve == null ? nomalAnimationCurve : curve;
+        AnimationCurve Curve = curve == null ? normalAnimationCurve : curve;
 
         float scaleToStartTime = Time.time;
         Vector3 initScale = obj.transform.localScale;
@@ -304,14 +304,14 @@ public class publicAction : MonoBehaviour {
         if (obj != null) {
             obj.transform.localScale = resultScale;
         }
-    }//sccaleToSetup end
+    }//scaleToSetup end
 
     public Coroutine rotateTo(GameObject obj, float resultRotate, float duration, AnimationCurve curve = null) {
         return StartCoroutine(rotateToSetup(obj, resultRotate, duration, curve));
     }//rotateTo end
 
     IEnumerator rotateToSetup(GameObject obj, float resultRotate, float duration, AnimationCurve curve) {
-        AnimationCurve Curve = curve == null ? nomalAnimationCurve : curve;
+        AnimationCurve Curve = curve == null ? normalAnimationCurve : curve;
 
         float rotateToStartTime = Time.time;
         float initRotate = obj.transform.localEulerAngles.z;
@@ -339,7 +339,7 @@ public class publicAction : MonoBehaviour {
     /// </summary>
     IEnumerator rotateBySetup(GameObject obj, float moveRotate, float duration, bool loop, AnimationCurve curve) {
         if (obj) {
-            AnimationCurve Curve = curve == null ? nomalAnimationCurve : curve;
+            AnimationCurve Curve = curve == null ? normalAnimationCurve : curve;
 
             float rotateByStartTime = Time.time;
             float initRotate = obj.transform.localEulerAngles.z;
@@ -369,7 +369,7 @@ public class publicAction : MonoBehaviour {
             obj.Call("sendNotification", text, unixtime, unique_id);
             obj.Dispose();
         }
-    }//PushNotification end
+    }//push end
 
     public void cancelPush() {
         AndroidJavaObject obj = new AndroidJavaObject("com.example.localNotification");

@@ -119,7 +119,7 @@ public class touchPointScript : MonoBehaviour {
             target.GetComponent<enemyScript>().lockon();
             target.tag = "LockonEnemy";
             home.isLockonLength += 1;
-            home.launcherValueDesplay(true);
+            home.launcherValueDisplay(true);
         }
     }
 
