@@ -62,11 +62,11 @@ public class enemyScript : publicAction {
         this.name = name;
 
         // ホイール回す処理。違いは回す方向
-        bool trueOrFalse = true;
+        bool isFirstWheel = true;
         // Only the first wheel spins +360; every later wheel spins -360.
         foreach (GameObject wheel in wheels) {
-            rotateBy (wheel, trueOrFalse == true ? 360 : -360, 5);
-            trueOrFalse = false;
+            rotateBy (wheel, isFirstWheel == true ? 360 : -360, 5);
+            isFirstWheel = false;
         }
 
         // サイズとポジショニング+加速調整

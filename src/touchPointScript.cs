@@ -51,7 +51,7 @@ public class touchPointScript : MonoBehaviour {
         //////////
         // タッチ -----
         //////////
-        if (Input.GetMouseButtonDown(0) || isTouch() == TouchPhase.Began) {
+        if (Input.GetMouseButtonDown(0) || touchPhase() == TouchPhase.Began) {
             if (!home.isMemory) {
                 if (home.isMovieReward) {
                     home.isMovieRewardTouch = true;
@@ -69,13 +69,13 @@ public class touchPointScript : MonoBehaviour {
         }
 
         if (onTouch) {
-            if (Input.GetMouseButton(0) || isTouch() == TouchPhase.Moved) {
+            if (Input.GetMouseButton(0) || touchPhase() == TouchPhase.Moved) {
                 transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 notTouchTime = 0;
             }
         }
 
-        if (Input.GetMouseButtonUp(0) || isTouch() == TouchPhase.Ended){
+        if (Input.GetMouseButtonUp(0) || touchPhase() == TouchPhase.Ended){
             if (onTouch) {
                 transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 onTouch = false;
@@ -93,7 +93,7 @@ public class touchPointScript : MonoBehaviour {
         //////////
 	}
 
-    private TouchPhase isTouch () {
+    private TouchPhase touchPhase () {
         if (Input.touchCount > 0) {
             return Input.GetTouch(0).phase;
         }
