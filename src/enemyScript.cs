@@ -109,7 +109,7 @@ public class enemyScript : publicAction {
             if (bombDuration < bombTime) {
                 // Parenting to a random wheel puts the bomb at that wheel. Moving it under home
                 // afterwards stops it following the enemy.
-                GameObject bomb = Instantiate(bombPrefab) as GameObject;
+                GameObject bomb = Instantiate(bombPrefab);
                 bomb.transform.SetParent(wheels[Random.Range(0,2)].transform);
                 bomb.transform.localPosition = Vector2.zero;
                 bomb.transform.localScale = Vector2.one;
@@ -270,7 +270,7 @@ public class enemyScript : publicAction {
         for (int i = 3; 0 < i; i--) {
             // Three puffs are placed relative to the enemy, then reparented to enemySource so they
             // survive Destroy(gameObject).
-            GameObject destroySmoke = Instantiate(destroySmokes[Random.Range(0,destroySmokes.Length)]) as GameObject;
+            GameObject destroySmoke = Instantiate(destroySmokes[Random.Range(0,destroySmokes.Length)]);
             destroySmoke.transform.SetParent(transform);
             float random = 1.5f + home.random (3);
             destroySmoke.transform.localScale = new Vector2 (random,random);

@@ -197,21 +197,20 @@ public class publicAction : MonoBehaviour {
     }
 
     IEnumerator bgmFadeSetup(AudioSource aud, float duration, AudioClip nextClip, bool reVolume) {
-        AudioSource bgmPlayer = aud;
-        float startVolume = bgmPlayer.volume;
+        float startVolume = aud.volume;
 
         float fadeStartTime = Time.time;
         while (Time.time - fadeStartTime <= duration) {
-            bgmPlayer.volume = startVolume - startVolume * normalAnimationCurve.Evaluate((Time.time - fadeStartTime) / duration);
+            aud.volume = startVolume - startVolume * normalAnimationCurve.Evaluate((Time.time - fadeStartTime) / duration);
             yield return 0;
         }
 
-        bgmPlayer.Stop();
-        bgmPlayer.volume = reVolume ? startVolume : 0;
+        aud.Stop();
+        aud.volume = reVolume ? startVolume : 0;
 
         if (nextClip) {
-            bgmPlayer.clip = nextClip;
-            bgmPlayer.Play();
+            aud.clip = nextClip;
+            aud.Play();
         }
     }
 
